@@ -15,6 +15,21 @@ result() {
     if [ "$2" = 0 ]; then passed=$((passed + 1)); else failed=$((failed + 1)); printf 'FAIL: %s\n%s\n' "$1" "$out"; fi
 }
 
+# Job 1: the branch menu, started below platformteam.branchproj; a word and an unlisted number show the menu again.
+mkdir -p "$tmp/tree/sub"
+cat > "$tmp/tree/platformteam.branchproj" <<'PROJ'
+<Project xmlns="http://schemas.microsoft.com/developer/msbuild/2003">
+  <ItemGroup>
+    <Branch Include="main" />
+    <Branch Include="dev" />
+  </ItemGroup>
+</Project>
+PROJ
+run "$tmp/tree/sub" 'x\n9\n2\n1\n2\n1\n%s\n'
+has $'1.\tmain' && has $'2.\tdev' && [ "$(grep -c 'select a branch' <<<"$out")" = 3 ] &&
+    has 'Building the dev branch' && has 'Automation event dev: BranchTarget=SDK SingleBuildFlavor=RTM SignBuild=true'
+result "job 1: branch menu" $?
+
 # Job 2: no platformteam.branchproj on the way up; target All, flavor All and no signing leave Info empty.
 mkdir "$tmp/plain"
 run "$tmp/plain" 'feature\n5\n4\n2\n%s\n'

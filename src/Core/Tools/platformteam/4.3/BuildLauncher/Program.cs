@@ -126,7 +126,7 @@ namespace BuildLauncher
 
             if (File.Exists("platformteam.branchproj"))
             {
-                projectFile = Environment.CurrentDirectory + @"\platformteam.branchproj";
+                projectFile = Path.Combine(Environment.CurrentDirectory, "platformteam.branchproj");
             }
 
             Environment.CurrentDirectory = currentPath;
