@@ -30,7 +30,7 @@ namespace BuildLauncher
             }
             else
             {
-                branch = QueryBranch2(projectFile);
+                branch = QueryBranchFromProject(projectFile);
             }
 
             //Get Target
@@ -94,7 +94,7 @@ namespace BuildLauncher
             return Console.ReadLine();
         }
 
-        static string QueryBranch2(string projectFile)
+        static string QueryBranchFromProject(string projectFile)
         {
             Microsoft.Build.BuildEngine.Project p = ProjectLoader.LoadProject(projectFile);
 
