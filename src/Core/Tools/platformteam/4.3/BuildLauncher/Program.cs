@@ -45,7 +45,7 @@ namespace BuildLauncher
 
             if(target == "SDK")
             {
-                singleBuildFlavor = QueryFlavor2();
+                singleBuildFlavor = QuerySdkFlavor();
             }
             else
             {
@@ -148,7 +148,7 @@ namespace BuildLauncher
             return NumberMenu(selectionType, choices);
         }
 
-        static string QueryFlavor2()
+        static string QuerySdkFlavor()
         {
             string selectionType = "flavor";
             List<string> choices = new List<string>();
